@@ -113,9 +113,9 @@ namespace Jaltato.Browser
                 var firstHalf = string.Join(" ", words.Take(splitIndex));
                 var secondHalf = string.Join(" ", words.Skip(splitIndex));
 
-                // The split only moves left while the first half is shorter, and never below one
+                // The split only moves left while the first half is longer, and never below one
                 // word.
-                while (firstHalf.Length < secondHalf.Length && splitIndex > 1)
+                while (firstHalf.Length > secondHalf.Length && splitIndex > 1)
                 {
                     splitIndex--;
                     firstHalf = string.Join(" ", words.Take(splitIndex));

@@ -52,7 +52,7 @@ namespace Jaltato.Browser.Stores
         public void RemoveDownloadedProduct(DownloadedProduct product)
         {
             _collection.DeleteOne(product);
-            Directory.Delete(product.SaveLocation);
+            Directory.Delete(Path.GetDirectoryName(product.SaveLocation), true);
         }
     }
 }
