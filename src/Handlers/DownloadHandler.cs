@@ -106,9 +106,9 @@ public class DownloadHandler : IDownloadHandler
                 foreach (var entry in zip)
                 {
                     // Entries whose resolved path leaves the folder, such as names containing
-                    // "..", are skipped.
+                    // "..", are skipped. Files left by an earlier download are overwritten.
                     if (!IsInsideFolder(basePrefix, entry.FileName)) continue;
-                    entry.Extract(path);
+                    entry.Extract(path, Ionic.Zip.ExtractExistingFileAction.OverwriteSilently);
                 }
             }
 

@@ -58,7 +58,11 @@ public class RevitFamilyHandler : ICommand, IRevitFileHandler
                 using var transaction = new Transaction(doc);
                 transaction.Start("Insert Family");
 
-                doc.LoadFamily(product.SaveLocation, out var fam);
+                // A family that is already loaded is not loaded again and LoadFamily gives none, so
+                // the loaded one, named after the file, is placed.
+                if (!doc.LoadFamily(product.SaveLocation, out var fam))
+                    fam = new FilteredElementCollector(doc).OfClass(typeof(Family)).Cast<Family>()
+                        .First(f => f.Name == System.IO.Path.GetFileNameWithoutExtension(product.SaveLocation));
                 // Places the first type of the loaded family.
                 var symId = fam.GetFamilySymbolIds().First();
 

@@ -26,7 +26,8 @@ namespace Jaltato.Browser.Views
         private ChromiumWebBrowser _browser;
 
         /// <summary>
-        /// Subscriptions made here are removed again in Browser_OnUnloaded.
+        /// Subscriptions made here are removed again in Browser_OnUnloaded, and made again in
+        /// Browser_OnLoaded when the pane is shown again.
         /// </summary>
         public Browser(AppSettings appSettings, IDownloadStore downloadStore, IEnumerable<IRevitFileHandler> revitFileHandlers)
         {
@@ -39,6 +40,7 @@ namespace Jaltato.Browser.Views
             _downloadHandler = new DownloadHandler(_appSettings);
             _downloadHandler.OnDownloadComplete += OnDownloadHandlerOnOnDownloadComplete;
             InitializeBrowser();
+            Loaded += Browser_OnLoaded;
             Unloaded += Browser_OnUnloaded;
         }
 
@@ -108,8 +110,8 @@ namespace Jaltato.Browser.Views
         }
 
         /// <summary>
-        /// Runs after the download handler has unpacked the file. The page is notified first, then
-        /// the product is recorded, then it is placed or opened.
+        /// Runs after the download handler has unpacked the file. The product is recorded first, so
+        /// the notified page finds it in the store, then it is placed or opened.
         /// </summary>
         private async void OnDownloadHandlerOnOnDownloadComplete(object sender, DownloadedProduct product)
         {
@@ -120,11 +122,23 @@ namespace Jaltato.Browser.Views
                     composed: false,
                 }); window.dispatchEvent(downloadCompleteEvent);";
 
-            _browser.ExecuteScriptAsync(event_Dispatcher);
             await _downloadStore.AddDownloadedProduct(product);
+            _browser.ExecuteScriptAsync(event_Dispatcher);
 
             // First throws if no handler matches the product type.
             _revitFileHandlers.First(h => h.Match(product)).Execute(product);
+        }
+
+        /// <summary>
+        /// The first Loaded finds the browser built in the constructor; after Unloaded it is built
+        /// again.
+        /// </summary>
+        private void Browser_OnLoaded(object sender, RoutedEventArgs e)
+        {
+            if (_browser != null) return;
+            _appSettings.PropertyChanged += AppSettingsOnPropertyChanged;
+            _downloadHandler.OnDownloadComplete += OnDownloadHandlerOnOnDownloadComplete;
+            InitializeBrowser();
         }
 
         private void Browser_OnUnloaded(object sender, RoutedEventArgs e)

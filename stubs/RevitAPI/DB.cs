@@ -1,7 +1,10 @@
 // Stand-in for Revit's API (RevitAPI.dll), which is not served: Autodesk.Revit.DB with only the
 // members the add-in calls, doing plainly what they name.
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 
 namespace Autodesk.Revit.DB;
 
@@ -12,6 +15,8 @@ public class ElementId
 public class Element
 {
     public ElementId Id { get; } = new();
+
+    public string Name { get; set; }
 
     public Document Document { get; internal set; }
 }
@@ -55,12 +60,18 @@ public class Document
     /// </summary>
     public View ActiveView { get; set; } = new ViewPlan();
 
+    internal IEnumerable<Element> Elements => _elements.Values;
+
     /// <summary>
-    /// Loads the file as a family with one type, not yet active.
+    /// Loads the file as a family named after it, with one type, not yet active. A family of that
+    /// name that is already loaded is not loaded again: false, and no family.
     /// </summary>
     public bool LoadFamily(string filename, out Family family)
     {
-        family = Add(new Family());
+        family = null;
+        var name = Path.GetFileNameWithoutExtension(filename);
+        if (Elements.OfType<Family>().Any(f => f.Name == name)) return false;
+        family = Add(new Family { Name = name });
         family.SymbolIds.Add(Add(new FamilySymbol()).Id);
         return true;
     }
@@ -77,6 +88,23 @@ public class Document
         _elements[element.Id] = element;
         return element;
     }
+}
+
+public class FilteredElementCollector : IEnumerable<Element>
+{
+    private IEnumerable<Element> _elements;
+
+    public FilteredElementCollector(Document document) => _elements = document.Elements;
+
+    public FilteredElementCollector OfClass(Type type)
+    {
+        _elements = _elements.Where(e => e.GetType() == type);
+        return this;
+    }
+
+    public IEnumerator<Element> GetEnumerator() => _elements.GetEnumerator();
+
+    IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 }
 
 public class Transaction : IDisposable

@@ -58,24 +58,28 @@ public class DownloadHandlerTests
     }
 
     [Fact]
-    public void Zip_IsUnpackedInItsFolderOnlyAndDeleted()
+    public void Zip_IsUnpackedInItsFolderOnlyAndDeletedAlsoWhenDownloadedAgain()
     {
         Directory.CreateDirectory(Folder);
-        using (var zip = new ZipArchive(File.Create(Path.Combine(Folder, "House.zip")), ZipArchiveMode.Create))
+        foreach (var download in new[] { "first", "second" })
         {
-            foreach (var name in new[] { "House.rvt", "../outside.rvt" })
-                using (var writer = new StreamWriter(zip.CreateEntry(name).Open()))
-                    writer.Write("project");
-        }
+            using (var zip = new ZipArchive(File.Create(Path.Combine(Folder, "House.zip")), ZipArchiveMode.Create))
+            {
+                foreach (var name in new[] { "House.rvt", "../outside.rvt" })
+                    using (var writer = new StreamWriter(zip.CreateEntry(name).Open()))
+                        writer.Write(download);
+            }
 
-        _handler.OnDownloadUpdated(null, null, Item("House.zip"), null);
+            _handler.OnDownloadUpdated(null, null, Item("House.zip"), null);
+        }
 
         var house = Path.Combine(Folder, "House.rvt");
         Assert.Equal(new[] { house }, Directory.GetFiles(Folder));
+        Assert.Equal("second", File.ReadAllText(house));
         Assert.False(File.Exists(Path.Combine(_settings.DownloadLocation, "outside.rvt")));
-        var product = Assert.Single(_completed);
-        Assert.Equal(house, product.SaveLocation);
-        Assert.Equal(ProductType.System, product.ProductType);
+        Assert.Equal(2, _completed.Count);
+        Assert.All(_completed, product => Assert.Equal(house, product.SaveLocation));
+        Assert.Equal(ProductType.System, _completed[1].ProductType);
     }
 
     [Fact]
