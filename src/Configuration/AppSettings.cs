@@ -57,12 +57,11 @@ public class AppSettings : INotifyPropertyChanged
     /// </summary>
     public static AppSettings FromSettingsFile()
     {
-        var loc = Assembly.GetExecutingAssembly().Location;
-        var loc2 = Path.GetDirectoryName(loc);
+        var assemblyFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
-        var nodeFiles = Directory.GetFiles(Path.Combine(loc2, "Nodes"), "*.json");
+        var nodeFiles = Directory.GetFiles(Path.Combine(assemblyFolder, "Nodes"), "*.json");
 
-        var json = File.ReadAllText(Path.Combine(loc2, "Configuration", "settings.json"));
+        var json = File.ReadAllText(Path.Combine(assemblyFolder, "Configuration", "settings.json"));
 
         // Json.NET builds this through the constructor, which also creates the folders. Only its
         // three values are kept, and its Nodes are replaced by the node files.
