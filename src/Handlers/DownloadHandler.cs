@@ -56,7 +56,7 @@ public class DownloadHandler : IDownloadHandler
             // The folder is DownloadLocation plus the URL's GUID. OnDownloadCompleted must rebuild
             // exactly this path.
             var location = Environment.ExpandEnvironmentVariables(Path.Combine(_appSettings.DownloadLocation,
-                            GetFileName(downloadItem.Url)));
+                            GetProductId(downloadItem.Url)));
 
             Directory.CreateDirectory(location);
 
@@ -87,11 +87,11 @@ public class DownloadHandler : IDownloadHandler
 
     private void OnDownloadCompleted(DownloadItem downloadItem)
     {
-        var fileName = GetFileName(downloadItem.Url);
+        var productId = GetProductId(downloadItem.Url);
 
         // Same folder as HandleBeforeDownload. DownloadLocation is already expanded by
         // AppSettings.
-        var path = Path.Combine(_appSettings.DownloadLocation, fileName);
+        var path = Path.Combine(_appSettings.DownloadLocation, productId);
         var fullFileName = Path.Combine(path, downloadItem.SuggestedFileName);
 
         if (Path.GetExtension(fullFileName) == ".zip")
@@ -125,7 +125,7 @@ public class DownloadHandler : IDownloadHandler
         // ProductId is the URL's GUID, which is also the folder name.
         var product = new DownloadedProduct
         {
-            ProductId = fileName,
+            ProductId = productId,
             SaveLocation = saveLocation
         };
 
@@ -139,10 +139,10 @@ public class DownloadHandler : IDownloadHandler
         return target.StartsWith(basePrefix, StringComparison.OrdinalIgnoreCase);
     }
 
-    private string GetFileName(string downloadUrl)
+    private string GetProductId(string downloadUrl)
     {
         // Takes the first GUID-shaped text in the URL, versions 1 to 5.
-        var regexItem = new System.Text.RegularExpressions.Regex("[0-9a-f]{8}-[0-9a-f]{4}-[1-5][0-9a-f]{3}-[89ab][0-9a-f]{3}-[0-9a-f]{12}");
-        return regexItem.Match(downloadUrl).Value;
+        var guidRegex = new System.Text.RegularExpressions.Regex("[0-9a-f]{8}-[0-9a-f]{4}-[1-5][0-9a-f]{3}-[89ab][0-9a-f]{3}-[0-9a-f]{12}");
+        return guidRegex.Match(downloadUrl).Value;
     }
 }
