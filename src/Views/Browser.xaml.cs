@@ -91,11 +91,11 @@ namespace Jaltato.Browser.Views
             _browser.LoadingStateChanged += OnBrowserLoadingStateChanged;
             // JS objects are registered before the control is added to DockWrapper, so they exist
             // before the page loads.
-            InitialiseCef();
+            RegisterJsObjects();
             DockWrapper.Children.Add(_browser);
             this.UpdateLayout();
         }
-        private void InitialiseCef()
+        private void RegisterJsObjects()
         {
             _browser.RegisterAsyncJsObject("DownloadStore", _downloadStore);
             _browser.RegisterJsObject("Revit", new JaltatoService<string>(RevitVersion.GetVersion()));
@@ -115,7 +115,7 @@ namespace Jaltato.Browser.Views
         /// </summary>
         private async void OnDownloadHandlerOnOnDownloadComplete(object sender, DownloadedProduct product)
         {
-            const string event_Dispatcher = @"const downloadCompleteEvent = new CustomEvent('downloadEvent', {
+            const string downloadCompleteScript = @"const downloadCompleteEvent = new CustomEvent('downloadEvent', {
                     detail: {type:'DownloadComplete'},
                     bubbles: true,
                     cancelable: true,
@@ -123,7 +123,7 @@ namespace Jaltato.Browser.Views
                 }); window.dispatchEvent(downloadCompleteEvent);";
 
             await _downloadStore.AddDownloadedProduct(product);
-            _browser.ExecuteScriptAsync(event_Dispatcher);
+            _browser.ExecuteScriptAsync(downloadCompleteScript);
 
             // First throws if no handler matches the product type.
             _revitFileHandlers.First(h => h.Match(product)).Execute(product);
